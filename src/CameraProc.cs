@@ -49,6 +49,11 @@ public class CameraProc : MonoBehaviour
 
 			}
     	}
+		if (CamRotYTime > 0)
+		{
+			CamRotYTime -= Time.deltaTime;
+			transform.RotateAround(target.transform.position, transform.right, Time.deltaTime * TargetYSpeed);
+		}
 		if (CamZoomTime > 0)
 		{
 			CamZoomTime -= Time.deltaTime;

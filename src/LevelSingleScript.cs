@@ -283,7 +283,7 @@ public class LevelSingleScript : MonoBehaviour
 				if( cname == "Cube_Box(Clone)") {			//表示完成
 					// The selected level is always the first one on the current page.
 					int resel = SelPage * LCamPosMax;		//實際關卡
-					MenuScript.SelLevel[SelThemes] = resel;		//0 ~ n
+					MenuScript.SelLevelB = MenuScript.SelLevel[SelThemes] = resel;		//0 ~ n
 					MenuScript.SelPage = SelPage;
 					StartScript.BannerViewCloseFlag = true;
 					Application.LoadLevel ("MainGame");

@@ -182,7 +182,7 @@ public class LevelView4FixScript : MonoBehaviour
 		BusyTime = 1.0f;
 		Debug.Log ("SelectItem " + rei);
 		// The index from the button is stored as the level to play, 0-based.
-		MenuScript.SelLevel [SelThemes] = rei;		//0 ~ n
+		MenuScript.SelLevelB = MenuScript.SelLevel [SelThemes] = rei;		//0 ~ n
 		MenuScript.SelPage = SelPage;
 		StepCount = -0.3f;
 		RunStep = 9000;

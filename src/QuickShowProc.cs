@@ -112,6 +112,8 @@ public class QuickShowProc : MonoBehaviour
 		
 		// Stores the level one-based; a negative request stores -1 instead.
 		Level1 = val+1;
+		CopyLevelBuffer0(SelThemes,val);
+		CreateCube(0);
 
 
     }
@@ -198,20 +200,20 @@ public class QuickShowProc : MonoBehaviour
             // rel is a global level index; the first MaxEveryLevel[0] levels come from
             // LevelTable0, the next MaxEveryLevel[1] from LevelTable1, and the rest from
             // LevelTable2.
-            if(rel< LevelScript.MaxEveryLevel[0])
+            if(rel< LevelSingleScript.MaxEveryLevel[0])
 			{
 				lv1 = rel;
 				m_Y =LevelTable0.TabDef[lv1][uv1];
 
 			}
-			else if(rel< LevelScript.MaxEveryLevel[0]+LevelScript.MaxEveryLevel[1])
+			else if(rel< LevelSingleScript.MaxEveryLevel[0]+LevelSingleScript.MaxEveryLevel[1])
 			{
-				lv1 = rel-LevelScript.MaxEveryLevel[0];
+				lv1 = rel-LevelSingleScript.MaxEveryLevel[0];
 				m_Y =LevelTable1.TabDef0[lv1][uv1];
 			}
 			else
 			{
-				lv1 = rel-(LevelScript.MaxEveryLevel[0]+LevelScript.MaxEveryLevel[1]);
+				lv1 = rel-(LevelSingleScript.MaxEveryLevel[0]+LevelSingleScript.MaxEveryLevel[1]);
 				m_Y =LevelTable2.TabDef0[lv1][uv1];
 			}
 

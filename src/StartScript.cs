@@ -149,9 +149,6 @@ public class StartScript:MonoBehaviour
 			outputMessage = "interstitial.Destroy";
 				interstitial.Destroy();
 			}
-			// Returns to idle right away, so case 2101 is never reached from here, and a reload
-			// destroys the interstitial without requesting a new one.
-			StepCount=0;
 			break;		
 			case 2101:
 			if(StepTime>0)
