@@ -52,8 +52,8 @@ public static class Scenes
 		Camera camera = MakeCamera("Main Camera", new Vector3(0, 0, -10), Vector3.zero);
 		MenuScript menu = Make("Menu", Vector3.zero, null, typeof(MenuScript)).GetComponent<MenuScript>();
 		menu._camPlayer = camera;
-		menu.myGUI_Dialog_Help = new Texture2D(600, 900);
-		menu.myGUI_Dialog_HelpZH = new Texture2D(600, 900);
+		menu.myGUI_Dialog_Help = new Texture2D(600, 900) { name = "help_en" };
+		menu.myGUI_Dialog_HelpZH = new Texture2D(600, 900) { name = "help_zh" };
 		Transform group = Make("MenuGroup", Vector3.zero, null).transform;
 		Make("title_zh", new Vector3(0, 3.5f, 0), group, typeof(TextMesh)).GetComponent<TextMesh>().text = "title (Chinese)";
 		Make("title_en", new Vector3(0, 3.5f, 0), group, typeof(TextMesh)).GetComponent<TextMesh>().text = "title (English)";
