@@ -162,7 +162,9 @@ public static class Host
 		foreach (GameObject go in Objects())
 		{
 			UnityEngine.UI.Text text = go.GetComponent<UnityEngine.UI.Text>();
-			if (text != null) lines.Add("text " + Path(go.transform) + " \"" + text.text.Replace("\n", "\\n") + "\"");
+			// A list's rows also give their screen height, as they move while the list scrolls.
+			string y = go.GetComponentInParent<UnityEngine.UI.ScrollRect>() == null ? "" : " at y " + (int)go.transform.position.y;
+			if (text != null) lines.Add("text " + Path(go.transform) + " \"" + text.text.Replace("\n", "\\n") + "\"" + y);
 			TextMesh mesh = go.GetComponent<TextMesh>();
 			if (mesh != null) lines.Add("3dtext " + go.name + " \"" + mesh.text.Replace("\n", "\\n") + "\"");
 		}

@@ -141,7 +141,9 @@ public static class Scenes
 			string kind = controllers[i].Name.Substring("ItemController".Length);
 			GameObject view = Make("List" + kind, new Vector3(120 + 240 * i, 640, 0), null, typeof(RectTransform), typeof(UnityEngine.UI.ScrollRect));
 			((RectTransform)view.transform).sizeDelta = new Vector2(220, 500);
-			GameObject content = Make("Content", Vector3.zero, view.transform, typeof(RectTransform), typeof(InfiniteScroll), controllers[i]);
+			// The content hangs from the view's top edge: the list's rows go down from there as it scrolls.
+			Transform viewport = Make("Viewport", new Vector3(0, 250, 0), view.transform, typeof(RectTransform)).transform;
+			GameObject content = Make("Content", Vector3.zero, viewport, typeof(RectTransform), typeof(InfiniteScroll), controllers[i]);
 			((RectTransform)content.transform).sizeDelta = new Vector2(220, 0);
 			view.GetComponent<UnityEngine.UI.ScrollRect>().content = (RectTransform)content.transform;
 			GameObject row = Make("Item", Vector3.zero, view.transform, typeof(RectTransform), typeof(Item));

@@ -245,7 +245,7 @@ namespace UnityEngine
 		// True in the frame in which the mouse goes down inside the rect.
 		public static bool Button(Rect position, string text, GUIStyle style)
 		{
-			Player.Drawn.Add("button " + position + " \"" + text + "\"" + (style.normal.background == null ? "" : " " + style.normal.background.name));
+			Player.Drawn.Add("button " + position + " \"" + text + "\"" + (style.normal.background == null || style.normal.background.name == "" ? "" : " " + style.normal.background.name));
 			return Input.down && position.Contains(new Vector2(Input.mouse.x, Screen.height - Input.mouse.y));
 		}
 	}
