@@ -20,6 +20,9 @@ public abstract class PlayerTest
 	{
 		Environment.SetEnvironmentVariable("PREFS_FILE", Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".txt"));
 		UsePromotions(promoPort);
+		// The scripts' statics start as on a fresh start of the game.
+		MenuScript.SelContinue = false;
+		MenuScript.SelLevelB = MenuScript.SelPageB = MenuScript.SelPage = MenuScript.SelThemes = 0;
 		Host.Start();
 	}
 
