@@ -189,7 +189,6 @@ namespace UnityEngine
 	public static class Random
 	{
 		static System.Random rng = new System.Random();
-		public static void InitState(int seed) { rng = new System.Random(seed); }
 		// The upper bound is excluded; an empty range gives min.
 		public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
 	}
