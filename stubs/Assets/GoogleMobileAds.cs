@@ -1,7 +1,6 @@
 // Stand-in for the Google Mobile Ads SDK (GoogleMobileAds.Api), an ad service that is not rebuilt: ads load
 // as blank ads at once, and nothing is shown or paid.
 using System;
-using System.Collections.Generic;
 using EngineHost;
 
 namespace GoogleMobileAds.Api
@@ -20,13 +19,10 @@ namespace GoogleMobileAds.Api
 
 	public class AdRequest
 	{
-		public List<string> TestDevices { get; private set; }
-
 		public class Builder
 		{
-			readonly List<string> devices = new List<string>();
-			public Builder AddTestDevice(string deviceId) { devices.Add(deviceId); return this; }
-			public AdRequest Build() { return new AdRequest { TestDevices = new List<string>(devices) }; }
+			public Builder AddTestDevice(string deviceId) { return this; }
+			public AdRequest Build() { return new AdRequest(); }
 		}
 	}
 

@@ -97,8 +97,8 @@ namespace EngineHost
 
 		// Host input, taken by the next frame.
 		public static void MouseAt(float x, float y) { Input.mouse = new Vector3(x, y, 0); }
-		public static void MouseDown() { Input.down = Input.held = true; }
-		public static void MouseUp() { Input.up = true; Input.held = false; }
+		public static void MouseDown() { Input.down = true; }
+		public static void MouseUp() { Input.up = true; }
 		public static void MouseMove(float dx, float dy)
 		{
 			Input.mouse += new Vector3(dx, dy, 0);

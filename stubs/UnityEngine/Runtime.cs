@@ -65,7 +65,7 @@ namespace UnityEngine
 		}
 	}
 
-	public enum KeyCode { None, Escape, PageUp, PageDown, Space, Return, LeftArrow, RightArrow, UpArrow, DownArrow }
+	public enum KeyCode { None, Escape, PageUp, PageDown }
 
 	public struct Touch
 	{
@@ -75,7 +75,7 @@ namespace UnityEngine
 	public static class Input
 	{
 		internal static Vector3 mouse;
-		internal static bool down, up, held;
+		internal static bool down, up;
 		internal static HashSet<KeyCode> keys = new HashSet<KeyCode>();
 		internal static Dictionary<string, float> axes = new Dictionary<string, float>();
 		internal static Touch[] touches = new Touch[0];
@@ -90,7 +90,6 @@ namespace UnityEngine
 		public static Vector3 mousePosition { get { return mouse; } }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && down; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && up; }
-		public static bool GetMouseButton(int button) { return button == 0 && held; }
 		public static bool GetKeyDown(KeyCode key) { return keys.Contains(key); }
 		public static float GetAxis(string axisName) { float v; return axes.TryGetValue(axisName, out v) ? v : 0; }
 		public static int touchCount { get { return touches.Length; } }
@@ -100,7 +99,6 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { Player.Write(message == null ? "Null" : message.ToString()); }
-		public static void LogWarning(object message) { Log(message); }
 		public static void LogError(object message) { Player.Write("ERROR " + message); }
 	}
 

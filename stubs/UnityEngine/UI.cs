@@ -33,10 +33,9 @@ namespace UnityEngine.UI
 	// Unrestricted, within the content's size when Elastic.
 	public class ScrollRect : EventSystems.UIBehaviour
 	{
-		public enum MovementType { Unrestricted, Elastic, Clamped }
+		public enum MovementType { Unrestricted, Elastic }
 		public MovementType movementType = MovementType.Elastic;
 		public RectTransform content;
-		public float scrollSensitivity = 1f;
 
 		void Update()
 		{
@@ -45,7 +44,7 @@ namespace UnityEngine.UI
 			Vector3 p = transform.position, m = Input.mousePosition;
 			if (wheel == 0 || content == null || System.Math.Abs(m.x - p.x) > size.x / 2 || System.Math.Abs(m.y - p.y) > size.y / 2) return;
 			Vector3 pos = content.localPosition;
-			pos.y -= wheel * scrollSensitivity;
+			pos.y -= wheel;
 			if (movementType != MovementType.Unrestricted)
 				pos.y = System.Math.Max(0, System.Math.Min(pos.y, content.sizeDelta.y - size.y));
 			content.localPosition = pos;
