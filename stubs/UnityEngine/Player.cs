@@ -14,6 +14,7 @@ namespace EngineHost
 	{
 		public const float FrameTime = 1f / 60f;
 		static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
+		static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
 		internal static List<GameObject> objects = new List<GameObject>();
 		internal static List<Coroutine> coroutines = new List<Coroutine>();
 		static List<KeyValuePair<Object, float>> doomed = new List<KeyValuePair<Object, float>>();
@@ -58,13 +59,14 @@ namespace EngineHost
 		// Runs one frame of 1/60 s.
 		public static void Step()
 		{
-			foreach (MonoBehaviour mb in Scripts())
+			List<MonoBehaviour> scripts = Scripts();
+			foreach (MonoBehaviour mb in scripts)
 			{
 				if (mb.started || !Runs(mb)) continue;
 				mb.started = true;
 				Send(mb, "Start");
 			}
-			foreach (MonoBehaviour mb in Scripts()) if (Runs(mb)) Send(mb, "Update");
+			foreach (MonoBehaviour mb in scripts) if (mb.started && Runs(mb)) Send(mb, "Update");
 			bool waiting = false;
 			foreach (Coroutine co in coroutines.ToArray())
 			{
@@ -73,9 +75,9 @@ namespace EngineHost
 				else if (www != null && !www.isDone) waiting = true;
 				else if (!Resume(co)) coroutines.Remove(co);
 			}
-			foreach (MonoBehaviour mb in Scripts()) if (Runs(mb)) Send(mb, "LateUpdate");
+			foreach (MonoBehaviour mb in scripts) if (mb.started && Runs(mb)) Send(mb, "LateUpdate");
 			Drawn.Clear();
-			foreach (MonoBehaviour mb in Scripts()) if (Runs(mb)) Send(mb, "OnGUI");
+			foreach (MonoBehaviour mb in scripts) if (mb.started && Runs(mb)) Send(mb, "OnGUI");
 			Time.time += FrameTime;
 			foreach (KeyValuePair<Object, float> d in doomed.ToArray())
 			{
@@ -163,14 +165,19 @@ namespace EngineHost
 		// Calls the named method, whatever its access, on the script; an exception is logged and the frame goes on.
 		internal static bool Call(MonoBehaviour mb, string name, object arg, bool withArg)
 		{
-			MethodInfo method = null;
-			for (Type t = mb.GetType(); t != null && method == null; t = t.BaseType)
+			string key = mb.GetType().FullName + "." + name + withArg;
+			MethodInfo method;
+			if (!methods.TryGetValue(key, out method))
 			{
-				foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				for (Type t = mb.GetType(); t != null && method == null; t = t.BaseType)
 				{
-					int n = m.GetParameters().Length;
-					if (m.Name == name && (n == 0 || (withArg && n == 1))) { method = m; break; }
+					foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					{
+						int n = m.GetParameters().Length;
+						if (m.Name == name && (n == 0 || (withArg && n == 1))) { method = m; break; }
+					}
 				}
+				methods[key] = method;
 			}
 			if (method == null) return false;
 			ParameterInfo[] ps = method.GetParameters();
