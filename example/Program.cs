@@ -134,8 +134,7 @@ public static class Host
 				int i = (j + 13) % 27;
 				Vector3 local = new Vector3(half.x * (i % 3 - 1), half.y * (i / 3 % 3 - 1), half.z * (i / 9 - 1));
 				Vector3 p = c.WorldToScreenPoint(go.transform.TransformPoint(local + (box == null ? Vector3.zero : box.center)));
-				Rect r = new Rect(c.rect.x * Screen.width, c.rect.y * Screen.height, c.rect.width * Screen.width, c.rect.height * Screen.height);
-				if (p.z <= c.nearClipPlane || !r.Contains(p)) continue;
+				if (p.z <= c.nearClipPlane || !c.pixelRect.Contains(p)) continue;
 				RaycastHit hit;
 				if (box != null && (!Physics.Raycast(c.ScreenPointToRay(p), out hit, 2000) || hit.collider.gameObject != go)) continue;
 				seenBy = c;
