@@ -154,7 +154,7 @@ public static class Host
 		Click(p.Value.x, p.Value.y);
 	}
 
-	// What a screen would show: the UI and 3D texts, the GUI's labels and buttons, the tappable objects in view.
+	// What a screen would show: the UI and 3D texts, the GUI's labels and buttons, the tappable objects and the pictures in view.
 	public static List<string> Show()
 	{
 		List<string> lines = new List<string> { "scene " + Player.Scene + " at " + Time.time.ToString("F2", CultureInfo.InvariantCulture) + " s" };
@@ -171,8 +171,14 @@ public static class Host
 		foreach (GameObject go in Objects())
 		{
 			Camera c;
-			Vector3? p = go.GetComponent<BoxCollider>() == null ? null : ScreenPoint(go, out c);
-			if (p != null) lines.Add("tappable " + go.name + " at (" + (int)p.Value.x + ", " + (int)p.Value.y + ")");
+			Renderer r = go.GetComponent<Renderer>();
+			bool picture = r != null && go.GetComponent<Collider>() == null && go.GetComponent<UnityEngine.UI.Text>() == null && go.GetComponent<TextMesh>() == null;
+			Vector3? p = go.GetComponent<BoxCollider>() == null && !picture ? null : ScreenPoint(go, out c);
+			if (p == null) continue;
+			string at = go.name + " at (" + (int)p.Value.x + ", " + (int)p.Value.y + ")";
+			// A tile's face is its first material; the default one names nothing.
+			string face = r == null || r.sharedMaterial.name == "Default" ? "" : " " + r.sharedMaterial.name;
+			lines.Add(picture ? "picture " + at : "tappable " + at + face);
 		}
 		foreach (string l in lines) Console.WriteLine(l);
 		return lines;

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using EngineHost;
 using UnityEngine;
 using Xunit;
@@ -12,13 +13,13 @@ public class LevelChallengeTests : PlayerTest, System.IDisposable
 
 	static void Enter() { Run("wait 1", "tap pb_easy", "wait 1"); }
 
-	static int Count(string prefix) { return Player.Objects.Count(o => o.name.StartsWith(prefix)); }
+	static int Count(string prefix) { return Show().Count(l => l.StartsWith("picture " + prefix)); }
 
-	// The record text, read left to right off the digit sprites of the page.
+	// The record text, read left to right off the digit pictures that `show` lists.
 	static string Record()
 	{
-		return string.Concat(Player.Objects.Where(o => o.name.StartsWith("nums_")).OrderBy(o => o.transform.position.x)
-			.Select(o => o.name.Substring(5).Replace("(Clone)", "").Replace("brackers1", ")").Replace("brackers", "(").Replace("colon", ":")));
+		return string.Concat(Show().Select(l => Regex.Match(l, @"^picture nums_(\w+)\(Clone\) at \((\d+),")).Where(m => m.Success)
+			.OrderBy(m => int.Parse(m.Groups[2].Value)).Select(m => m.Groups[1].Value.Replace("brackers1", ")").Replace("brackers", "(").Replace("colon", ":")));
 	}
 
 	static string Text(string name) { return Find("Canvas/UiPanel/" + name).GetComponent<UnityEngine.UI.Text>().text; }

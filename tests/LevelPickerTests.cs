@@ -81,7 +81,7 @@ public class LevelPickerTests : PlayerTest
 		Run("wait 1");
 		MenuScript.SelThemes = theme;
 		Run("load LevelView4Fix", "wait 0.5");
-		Assert.NotNull(Find("lv_" + (theme + 1) + "(Clone)"));
+		Assert.Contains(Show(), l => l.StartsWith("picture lv_" + (theme + 1) + "(Clone) at ("));
 		Assert.Empty(Errors);
 	}
 

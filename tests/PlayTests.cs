@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using EngineHost;
 using UnityEngine;
 using UnityStandardAssets.Cameras;
@@ -166,6 +167,23 @@ public class PlayTests : PlayerTest
 		Assert.Equal(5, Count("SetHint"));
 		Assert.Equal(3, Count("SetReshuffle"));
 		Assert.DoesNotContain(Player.Objects, g => g.activeInHierarchy && (g.name.StartsWith("ButtonHint") || g.name.StartsWith("ButtonReshuffle")));
+	}
+
+	// `show` ends each tile's line with the face its renderer shows, and lists the hint markers as pictures.
+	[Fact]
+	public void ShowNamesTheFacesAndTheHintMarkers()
+	{
+		Play(0);
+		Func<List<string>> faces = () => Show().Where(l => l.StartsWith("tappable MJ:")).Select(l => Regex.Replace(l.Substring(9), @" at \(\d+, \d+\)", "")).ToList();
+		Func<List<string>> drawn = () => Tiles().Where(Seen).Select(t => t.name + " " + t.GetComponent<Renderer>().sharedMaterial.name).ToList();
+		List<string> before = faces();
+		Assert.NotEmpty(before);
+		Assert.Equal(drawn(), before);
+		Run("send Canvas OnButtonReshuffle", "wait 2");
+		Assert.NotEqual(before, faces());
+		Assert.Equal(drawn(), faces());
+		Run("send Canvas OnButtonHint");
+		Assert.Equal(2, Show().Count(l => l.StartsWith("picture MjCubeBox__mask(Clone) at (")));
 	}
 
 	[Fact]
