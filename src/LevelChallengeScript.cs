@@ -316,9 +316,6 @@ public class LevelChallengeScript : MonoBehaviour
 		if (RunMaxLevel < 0) {//*** has not record
 			RunMaxLevel = 0;
 		}
-		// Overrides the stored value, so levels 0..100 count as unlocked whatever was saved; the
-		// clamp above has no effect.
-		RunMaxLevel = 100;//***runmaxlevel for debug
 	}
 
 	void OnGUI(){
@@ -504,7 +501,7 @@ public class LevelChallengeScript : MonoBehaviour
 			childNum2Obj [rex, rey].transform.localScale = nscale;
 			childNum2Obj [rex, rey].transform.position = position;
 			newColor =new Vector4 (0, 0, 0, 0);
-			newColor = (Vector4)childNum1Obj [rex, rey].GetComponent<Renderer>().material.color;
+			newColor = (Vector4)childNum2Obj [rex, rey].GetComponent<Renderer>().material.color;
 			newColor.w = COL;
 			childNum2Obj [rex, rey].GetComponent<Renderer>().material.color = newColor;
 		}
@@ -554,6 +551,7 @@ public class LevelChallengeScript : MonoBehaviour
 			newColor =new Vector4 (0, 0, 0, 0);
 			newColor = (Vector4)MenuLeftObj.GetComponent<Renderer>().material.color;
 			newColor.w = 0.7f;
+			MenuLeftObj.GetComponent<Renderer>().material.color = newColor;
 
 		qy = CalePosY(-0.50f);
 		qy -= FrameHeight * 0.75f;
@@ -567,6 +565,7 @@ public class LevelChallengeScript : MonoBehaviour
 			newColor =new Vector4 (0, 0, 0, 0);
 			newColor = (Vector4)MenuRightObj.GetComponent<Renderer>().material.color;
 			newColor.w = 0.7f;
+			MenuRightObj.GetComponent<Renderer>().material.color = newColor;
 
 		qy = CalePosY(-0.50f);
 		qy -= FrameHeight * 0.75f;
@@ -580,6 +579,7 @@ public class LevelChallengeScript : MonoBehaviour
 		newColor =new Vector4 (0, 0, 0, 0);
 		newColor = (Vector4)MenuHomeObj.GetComponent<Renderer>().material.color;
 		newColor.w = 0.7f;
+		MenuHomeObj.GetComponent<Renderer>().material.color = newColor;
 
 		qy = CalePosY(-0.50f);
 		qy -= FrameHeight * 0.75f;
@@ -594,6 +594,7 @@ public class LevelChallengeScript : MonoBehaviour
 		newColor = (Vector4)MenuRandomObj.GetComponent<Renderer>().material.color;
 		newColor.w = 0.7f;
 		newColor.x -= 0.5f;
+		MenuRandomObj.GetComponent<Renderer>().material.color = newColor;
 
 	}
 
@@ -815,7 +816,7 @@ public class LevelChallengeScript : MonoBehaviour
 					break;
 
 				default:
-					// Frame names hold up to two digits after 'F'; longer names leave sv at -1 and
+					// Frame names hold up to three digits after 'F'; longer names leave sv at -1 and
 					// are ignored. Level 7 becomes sv 6, a zero-based index.
 					if (strrr [0] == 'F') {
 						int sv=-1;
@@ -824,6 +825,9 @@ public class LevelChallengeScript : MonoBehaviour
 						}
 						if (strrr.Length == 3) {
 							sv = (strrr [1] - 48)*10 + (strrr [2] - 48);
+						}
+						if (strrr.Length == 4) {
+							sv = (strrr [1] - 48)*100 + (strrr [2] - 48)*10 + (strrr [3] - 48);
 						}
 						sv--;
 						if (sv < 0) {

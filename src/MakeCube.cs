@@ -229,6 +229,7 @@ public class MakeCube : MonoBehaviour
 					break;
 			}
 		}
+		file.Close();
 	}
 	private void LoadShapeData()
 	{
@@ -255,6 +256,7 @@ public class MakeCube : MonoBehaviour
 				FileShapeTabDef+=str1;
 			}
 		}
+		file.Close();
 		Debug.Log("FileShapeTabDef = "+FileShapeTabDef);
 		// Each 'z' ends one shape. The 'z' is appended again because CopyLevelBuffer0 stops
 		// scanning only when it sees a 'z'.
@@ -351,7 +353,7 @@ public class MakeCube : MonoBehaviour
 		{
 			LoadData();
 		}
-		for(jj=0;jj<32;jj++)
+		for(jj=0;jj<40;jj++)
 		{
 			for (index =0;index< 32;index++){
 				SegmentInfo[jj,index]=0;
@@ -558,7 +560,7 @@ public class MakeCube : MonoBehaviour
 		int Startoffs= (DefMaxX+1-slimx)/2;
  		int SendViewOffZ= (DefMaxZ+1-xmax)/2;
 		if(slimx>DefMaxX)
-			PlayScript.ErrorMessage="\nShape X too large "+reb+" "+slimx;
+			PlayScript.ErrorMessage+="\nShape X too large "+reb+" "+slimx;
 
 		if(xmax>DefMaxZ)
 			PlayScript.ErrorMessage+="\nShape Y too large "+reb+" "+xmax;
@@ -968,7 +970,7 @@ public class MakeCube : MonoBehaviour
 		AllTypeObjMaterial=new Material[60];
 		childCubeObjIdx=new int[DefMaxAX,DefMaxAY,DefMaxAZ];
 		childCubeObjType=new int[DefMaxAX,DefMaxAY,DefMaxAZ];
-		SegmentInfo=new int[32,32];
+		SegmentInfo=new int[40,32];
 		OneSegmentLoc=new int[30,30,30];
 		Debug.Log("Make Start     1");
 
@@ -1733,6 +1735,8 @@ public class MakeCube : MonoBehaviour
 		cnt=MjMastObjAmount-1;
 		for(cot =0;cot<cnt;cot++)
 		{
+			if(MjMastObj[cot]==null)
+				continue;
 			Debug.Log("GetShapeExist "+MjMastObj[cot].transform.childCount);
 			int cnt2=MjMastObj[cot].transform.childCount;
 			if(cnt2>0)

@@ -414,6 +414,8 @@ public class MenuScript : MonoBehaviour {
 		yield return wwwData;
 
 		string TuText=wwwData.text;
+		if(wwwData.error!=null || TuText.Length==0)
+			yield break;
 		JsonData daaFlag =  JsonMapper.ToObject(TuText);
 		
 		int enable = (int)daaFlag["enable"];

@@ -467,8 +467,7 @@ public class PlayScript : MonoBehaviour
 		//-------------------------------------
 		case 10000:
 			GameOverType = 1;
-			// Records are written under theme slot 0 whatever theme was chosen.
-			WriteRecord(0, SelLevel0, CurrentRunTime);
+			WriteRecord(SelThemes0, SelLevel0, CurrentRunTime);
 	 
 			StepCount = 0.5f;
 			RunStep++;
@@ -1085,6 +1084,8 @@ public class PlayScript : MonoBehaviour
 			PlayerPrefs.SetInt(recordid, countval);
 		}
 
+		// A cleared level of theme 0 opens the next one in the level challenge.
+		if(ret == 0 && rel >= PlayerPrefs.GetInt("RunMaxLevel")) PlayerPrefs.SetInt("RunMaxLevel", rel+1);
 		Debug.Log("Write b "+rel+" "+val+" "+MenuScript.RunMaxSubLevelB);
 	}
 
@@ -1111,7 +1112,8 @@ public class PlayScript : MonoBehaviour
 		recordid = "RecordLastLevel";
 		resval = PlayerPrefs.GetInt(recordid);
 		if(resval < 0) {
-			int vallen1 = MakeCube.RemarkCubeExistVal.Length;
+			modestr = PlayerPrefs.GetString("RecordProgressVal");
+			int vallen1 = modestr.Length;
 			for(i=0;i<vallen1;i++){
 				MakeCube.RemarkCubeExistVal[i] = modestr[i];
 			}

@@ -7,7 +7,7 @@ using Xunit;
 // The level challenge screen, reached from the menu's Easy button. The page and level count are static: reset both ways.
 public class LevelChallengeTests : PlayerTest, System.IDisposable
 {
-	public LevelChallengeTests() { Dispose(); }
+	public LevelChallengeTests() { Dispose(); PlayerPrefs.SetInt("RunMaxLevel", 79); }
 
 	public void Dispose() { MenuScript.SelPageB = 0; MenuScript.DefMaxLevelB = 80; }
 
@@ -105,6 +105,22 @@ public class LevelChallengeTests : PlayerTest, System.IDisposable
 		Assert.Equal("3", Text("TextLevel"));
 		Assert.Contains("/72(", Text("TextTiles"));
 		Assert.Empty(Errors);
+	}
+
+	// Levels past the reached one show a lock and a tap on them does nothing; three-digit frames play their level.
+	[Theory]
+	[InlineData(0, 0, 19, "F2", "LevelChallenge", 0)]
+	[InlineData(100, 5, 0, "F101", "MainGame", 100)]
+	public void FramesPastTheReachedLevelAreLocked(int reached, int page, int locks, string frame, string scene, int level)
+	{
+		PlayerPrefs.SetInt("RunMaxLevel", reached);
+		MenuScript.DefMaxLevelB = 101;
+		MenuScript.SelPageB = page;
+		Enter();
+		Assert.Equal(locks, Count("fr__lock"));
+		Run("tap " + frame, "wait 1");
+		Assert.Equal(scene, Player.Scene);
+		Assert.Equal(level, MenuScript.SelLevelB);
 	}
 
 	[Fact]

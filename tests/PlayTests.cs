@@ -227,6 +227,8 @@ public class PlayTests : PlayerTest
 		Run("send Canvas OnButtonExit", "wait 1");
 		Assert.Equal("LevelChallenge", Player.Scene);
 		Assert.Contains(Player.Log, l => l.StartsWith("usetime " + Clock(record) + "(2)"));
+		// Level 1 cleared opens level 2; the other 18 stay locked.
+		Assert.Equal(18, Show().Count(l => l.StartsWith("picture fr__lock")));
 	}
 
 	static List<string> Board() { return Tiles().Select(t => string.Join(":", Part(t).Select((v, i) => i == 2 ? Type(t) : v))).OrderBy(n => n).ToList(); }
@@ -292,6 +294,12 @@ public class PlayTests : PlayerTest
 		Assert.Equal(new[] { 8, 16, 10 }, Tiles().GroupBy(t => Part(t)[0]).OrderBy(g => g.Key).Select(g => g.Count()));
 		Assert.StartsWith("8/34(", Text("TextTiles"));
 		Assert.Equal("", PlayScript.ErrorMessage);
+		ClearPair();
+		List<string> left = Board();
+		string dir = Environment.CurrentDirectory;
+		try { Environment.CurrentDirectory = root; ExitAndContinue(); }
+		finally { Environment.CurrentDirectory = dir; }
+		Assert.Equal(left, Board());
 		Assert.Empty(Errors);
 	}
 
@@ -312,20 +320,22 @@ public class PlayTests : PlayerTest
 		Assert.Empty(Errors);
 	}
 
-	// A one-pair board (its second record a decoration) ends at once, under 5 s, or after a wait.
+	// A one-pair board (its second record a decoration) ends at once, under 5 s, or after a wait; records are kept per theme.
 	[Theory]
-	[InlineData(100f, 0, 100f, 0)]
-	[InlineData(100f, 6, 0f, 1)]
-	[InlineData(6f, 6, 6f, 1)]
-	public void RecordKeepsTheBetterTimeOfFiveSecondsOrMore(float stored, int wait, float kept, int count)
+	[InlineData(100f, 0, 100f, 0, 0)]
+	[InlineData(100f, 6, 0f, 1, 0)]
+	[InlineData(6f, 6, 6f, 1, 1)]
+	public void RecordKeepsTheBetterTimeOfFiveSecondsOrMore(float stored, int wait, float kept, int count, int theme)
 	{
-		PlayerPrefs.SetFloat("RecordTime0_-1", stored);
+		Run("wait 1");
+		MenuScript.SelThemes = theme;
+		PlayerPrefs.SetFloat("RecordTime" + theme + "_-1", stored);
 		PlayLocal(null, "1,0,0,60,0,60,0,0,0,0,0,0,\n8,0,1,70,0,60,100,100,100,0,0,0,", "##-/z");
 		Run("wait " + wait);
 		Finish();
 		Assert.NotNull(Find("FinalPanal"));
-		Assert.Equal(count, PlayerPrefs.GetInt("RecordCount0_-1"));
-		float record = PlayerPrefs.GetFloat("RecordTime0_-1");
+		Assert.Equal(count, PlayerPrefs.GetInt("RecordCount" + theme + "_-1"));
+		float record = PlayerPrefs.GetFloat("RecordTime" + theme + "_-1");
 		if (kept > 0) Assert.Equal(kept, record);
 		else Assert.InRange(record, 5f, 10f);
 	}

@@ -210,6 +210,7 @@ namespace UnityEngine
 	{
 		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 		readonly Task<byte[]> request;
+		string failure;
 
 		public WWW(string url)
 		{
@@ -225,22 +226,25 @@ namespace UnityEngine
 			request = Fetch(url);
 		}
 
-		static async Task<byte[]> Fetch(string url)
+		async Task<byte[]> Fetch(string url)
 		{
 			try
 			{
 				HttpResponseMessage response = await client.GetAsync(url);
 				if (response.IsSuccessStatusCode) return await response.Content.ReadAsByteArrayAsync();
-				Player.Write("WWW " + url + " failed: " + (int)response.StatusCode + " " + response.ReasonPhrase);
+				failure = (int)response.StatusCode + " " + response.ReasonPhrase;
 			}
 			catch (Exception e)
 			{
-				Player.Write("WWW " + url + " failed: " + e.Message);
+				failure = e.Message;
 			}
+			Player.Write("WWW " + url + " failed: " + failure);
 			return null;
 		}
 
 		public bool isDone { get { return request.IsCompleted; } }
+		// The failure's message, or null while running or after a success.
+		public string error { get { return isDone ? failure : null; } }
 		// A failed request gives empty text.
 		public string text { get { return isDone && request.Result != null ? System.Text.Encoding.UTF8.GetString(request.Result) : string.Empty; } }
 		public Texture2D texture { get { return Texture2D.FromPng(isDone ? request.Result : null); } }
