@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using System.Collections.Generic;
 
 public class LevelChallengeScript : MonoBehaviour
 {
@@ -84,8 +83,6 @@ public class LevelChallengeScript : MonoBehaviour
 
 	private void Awake() {
 	}
-
-	private static Dictionary<string, int> be;
 
 	void Start () {
 		DefMaxLevelB = MenuScript.DefMaxLevelB;

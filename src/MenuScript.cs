@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using LitJson;
-using System.Collections.Generic;
 
 public class MenuScript : MonoBehaviour {
 
@@ -436,5 +435,4 @@ public class MenuScript : MonoBehaviour {
 
 	}
 
-	private static Dictionary<string,int> dh ;
 }
