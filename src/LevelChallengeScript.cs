@@ -4,7 +4,7 @@ using UnityEngine.UI;
 public class LevelChallengeScript : MonoBehaviour
 {
 	private GameObject manager, managerMenu, MenuNameObj, MenuLeftObj, MenuRightObj, MenuHomeObj, MenuRandomObj;
-	private string Langauge;
+	private string Language;
 	public static int RunStep= 0;
 	private float Scale=0.75f,ButtonScale=0.15f,DevScale=1.0f;
 	private GameObject MasManager;
@@ -152,8 +152,8 @@ public class LevelChallengeScript : MonoBehaviour
 		MainPage = 0;
 		StepCount = 0.1f;
 
-		Langauge = Application.systemLanguage.ToString();
-		Debug.Log ("Lang = " + Langauge);
+		Language = Application.systemLanguage.ToString();
+		Debug.Log ("Lang = " + Language);
 		MasManager = GameObject.Find ("Master");
 		InternetExistFlag=MenuScript.InternetExistFlag;
 		RankAccountEnable = PlayerPrefs.GetInt ("RankAccountEnable");
@@ -769,10 +769,10 @@ public class LevelChallengeScript : MonoBehaviour
 			CheckTouchTime=0.15f;
 			_ray = _camPlayer.ScreenPointToRay (Input.mousePosition);
 			if (Physics.Raycast (_ray.origin, _ray.direction, out _rayhit, _fDistance)) {
-				string strrr = _rayhit.collider.gameObject.name;
-				Debug.Log ("strrrrrrr="+strrr);
+				string objname = _rayhit.collider.gameObject.name;
+				Debug.Log ("objname="+objname);
 				SetPressKeyObjectColor (_rayhit.collider.gameObject);
-				switch (strrr) {
+				switch (objname) {
 				case "pblv_left":
 					// Page arrows wrap: left from page 0 goes to the last page, right from the
 					// last goes to 0.
@@ -815,16 +815,16 @@ public class LevelChallengeScript : MonoBehaviour
 				default:
 					// Frame names hold up to three digits after 'F'; longer names leave sv at -1 and
 					// are ignored. Level 7 becomes sv 6, a zero-based index.
-					if (strrr [0] == 'F') {
+					if (objname [0] == 'F') {
 						int sv=-1;
-						if (strrr.Length == 2) {
-							sv = strrr [1] - 48;
+						if (objname.Length == 2) {
+							sv = objname [1] - 48;
 						}
-						if (strrr.Length == 3) {
-							sv = (strrr [1] - 48)*10 + (strrr [2] - 48);
+						if (objname.Length == 3) {
+							sv = (objname [1] - 48)*10 + (objname [2] - 48);
 						}
-						if (strrr.Length == 4) {
-							sv = (strrr [1] - 48)*100 + (strrr [2] - 48)*10 + (strrr [3] - 48);
+						if (objname.Length == 4) {
+							sv = (objname [1] - 48)*100 + (objname [2] - 48)*10 + (objname [3] - 48);
 						}
 						sv--;
 						if (sv < 0) {

@@ -1181,11 +1181,11 @@ public class MakeCube : MonoBehaviour
 		// 300 random swaps shuffle which of the 34 types are used first.
 		for(i=0;i<300;i++)  //굴림
 		{
-			int G=UnityEngine.Random.Range(0,34);
-			int H=UnityEngine.Random.Range(0,34);
-			int luckh=TempData[G];
-			TempData[G]=TempData[H];
-			TempData[H]=luckh;
+			int a=UnityEngine.Random.Range(0,34);
+			int b=UnityEngine.Random.Range(0,34);
+			int tmp=TempData[a];
+			TempData[a]=TempData[b];
+			TempData[b]=tmp;
 		}
 
 		i=0;
@@ -1267,11 +1267,11 @@ public class MakeCube : MonoBehaviour
 		for(i=0;i<500;i++)  //굴림
 
 		{
-			int G=UnityEngine.Random.Range(0,amount);
-			int H=UnityEngine.Random.Range(0,amount);
-			int luckh=TabDefBuf[G];
-			TabDefBuf[G]=TabDefBuf[H];
-			TabDefBuf[H]=luckh;
+			int a=UnityEngine.Random.Range(0,amount);
+			int b=UnityEngine.Random.Range(0,amount);
+			int tmp=TabDefBuf[a];
+			TabDefBuf[a]=TabDefBuf[b];
+			TabDefBuf[b]=tmp;
 		}
 	}
 
@@ -1286,76 +1286,76 @@ public class MakeCube : MonoBehaviour
 	/// </summary>
 	private void RandomStartup()
 	{
-		int [] ZZQa0=new int[500];
-		int [] ZZQa1=new int[500];
-		int [] ZZQa2=new int[500];
-		int [] ZZQa3=new int[500];
-		int [] ZZQa4=new int[500];
+		int [] cubeIdx=new int[500];
+		int [] cubeType=new int[500];
+		int [] cubeX=new int[500];
+		int [] cubeY=new int[500];
+		int [] cubeZ=new int[500];
 		int rec;
-		int ZZQI=0;
-		int ZZQa;
-		int ZZQb;
-		int ZZQc;
-		int ZZQlt;
+		int count=0;
+		int i;
+		int x;
+		int y;
+		int z;
 		// Collects the live tiles from the used list. A grid cell with index 0 or less holds no
 		// cube.
-		for(ZZQa=0;ZZQa<UsedingchildCubeMax;ZZQa++)
+		for(i=0;i<UsedingchildCubeMax;i++)
 		{
-			if(UsedingchildCubeIdx[ZZQa]<0)
+			if(UsedingchildCubeIdx[i]<0)
 				continue;
-			ZZQb=UsedingchildCubeLocX[ZZQa];
-			ZZQc=UsedingchildCubeLocY[ZZQa];
-			ZZQlt=UsedingchildCubeLocZ[ZZQa];
-			rec=childCubeObjIdx[ZZQb,ZZQc,ZZQlt];
+			x=UsedingchildCubeLocX[i];
+			y=UsedingchildCubeLocY[i];
+			z=UsedingchildCubeLocZ[i];
+			rec=childCubeObjIdx[x,y,z];
 			if(rec<=0)
 				continue;
-			ZZQa0[ZZQI]=childCubeObjIdx[ZZQb,ZZQc,ZZQlt];
-			ZZQa1[ZZQI]=childCubeObjType[ZZQb,ZZQc,ZZQlt];
-			ZZQa2[ZZQI]=ZZQb;
-			ZZQa3[ZZQI]=ZZQc;
-			ZZQa4[ZZQI]=ZZQlt;
-			ZZQI++;
+			cubeIdx[count]=childCubeObjIdx[x,y,z];
+			cubeType[count]=childCubeObjType[x,y,z];
+			cubeX[count]=x;
+			cubeY[count]=y;
+			cubeZ[count]=z;
+			count++;
 		}
 
-		for(ZZQa=0;ZZQa<300;ZZQa++)  //굴림
+		for(i=0;i<300;i++)  //굴림
 
 		{
-			int ZZQd=UnityEngine.Random.Range(0,ZZQI);
-			int ZZQe=UnityEngine.Random.Range(0,ZZQI);
-			int ZZQf;
+			int a=UnityEngine.Random.Range(0,count);
+			int b=UnityEngine.Random.Range(0,count);
+			int tmp;
 
-			ZZQf=ZZQa1[ZZQd];
-			ZZQa1[ZZQd]=ZZQa1[ZZQe];
-			ZZQa1[ZZQe]=ZZQf;
+			tmp=cubeType[a];
+			cubeType[a]=cubeType[b];
+			cubeType[b]=tmp;
 
-			ZZQf=ZZQa2[ZZQd];
-			ZZQa2[ZZQd]=ZZQa1[ZZQe];
-			ZZQa2[ZZQe]=ZZQf;
+			tmp=cubeX[a];
+			cubeX[a]=cubeType[b];
+			cubeX[b]=tmp;
 
-			ZZQf=ZZQa3[ZZQd];
-			ZZQa3[ZZQd]=ZZQa1[ZZQe];
-			ZZQa3[ZZQe]=ZZQf;
+			tmp=cubeY[a];
+			cubeY[a]=cubeType[b];
+			cubeY[b]=tmp;
 
-			ZZQf=ZZQa4[ZZQd];
-			ZZQa4[ZZQd]=ZZQa1[ZZQe];
-			ZZQa4[ZZQe]=ZZQf;
+			tmp=cubeZ[a];
+			cubeZ[a]=cubeType[b];
+			cubeZ[b]=tmp;
 		}
-		ZZQI=0;
-		for(ZZQa=0;ZZQa<UsedingchildCubeMax;ZZQa++)
+		count=0;
+		for(i=0;i<UsedingchildCubeMax;i++)
 		{
-			if(UsedingchildCubeIdx[ZZQa]<0)
+			if(UsedingchildCubeIdx[i]<0)
 				continue;
-			ZZQb=UsedingchildCubeLocX[ZZQa];
-			ZZQc=UsedingchildCubeLocY[ZZQa];
-			ZZQlt=UsedingchildCubeLocZ[ZZQa];
-			rec=childCubeObjIdx[ZZQb,ZZQc,ZZQlt];
+			x=UsedingchildCubeLocX[i];
+			y=UsedingchildCubeLocY[i];
+			z=UsedingchildCubeLocZ[i];
+			rec=childCubeObjIdx[x,y,z];
 
 			if(rec<=0)
 				continue;
-				childCubeObjType[ZZQb,ZZQc,ZZQlt]=ZZQa1[ZZQI];
-			RemarkCubeExistVal[ZZQa0[ZZQI]]=(char)(48+ZZQa1[ZZQI]);
-			childCubeObjects[childCubeObjIdx[ZZQb,ZZQc,ZZQlt]].GetComponent<Renderer>().sharedMaterial=AllTypeObjMaterial[childCubeObjType[ZZQb,ZZQc,ZZQlt]];
-			ZZQI++;
+				childCubeObjType[x,y,z]=cubeType[count];
+			RemarkCubeExistVal[cubeIdx[count]]=(char)(48+cubeType[count]);
+			childCubeObjects[childCubeObjIdx[x,y,z]].GetComponent<Renderer>().sharedMaterial=AllTypeObjMaterial[childCubeObjType[x,y,z]];
+			count++;
 		}
 
 
@@ -2065,7 +2065,7 @@ public class MakeCube : MonoBehaviour
 
 		// The move speed is 100 units per second, so each target is reached within one frame.
 		float tickTime=0.05f;
-		float kkxc=100f*dtime;
+		float step=100f*dtime;
 		for(i=0;i<10;i++)
 		{
 			if(ShakeCubeExist[i]==false)
@@ -2080,7 +2080,7 @@ public class MakeCube : MonoBehaviour
 				ShakeCubeOneTime[i]=tickTime;
 				break;
 			case 1:
-				childCubeObjects[idx].transform.position=Vector3.MoveTowards(childCubeObjects[idx].transform.position,ShakeCubePos[i],kkxc);
+				childCubeObjects[idx].transform.position=Vector3.MoveTowards(childCubeObjects[idx].transform.position,ShakeCubePos[i],step);
 				ShakeCubeOneTime[i]-=dtime;
 				if(ShakeCubeOneTime[i]<0)
 				{
@@ -2092,7 +2092,7 @@ public class MakeCube : MonoBehaviour
 				}
 				break;
 			case 2:
-				childCubeObjects[idx].transform.position=Vector3.MoveTowards(childCubeObjects[idx].transform.position,ShakeCubePos[i],kkxc);
+				childCubeObjects[idx].transform.position=Vector3.MoveTowards(childCubeObjects[idx].transform.position,ShakeCubePos[i],step);
 				ShakeCubeOneTime[i]-=dtime;
 				if(ShakeCubeOneTime[i]<0)
 				{

@@ -19,7 +19,7 @@ public class MenuScript : MonoBehaviour {
 	
 	GUIStyle gs99 = new GUIStyle();
 
-	string Langauge;
+	string Language;
 
 	float DevScale;
 	float AdDevScale;
@@ -104,7 +104,7 @@ public class MenuScript : MonoBehaviour {
 		DevScale = Screen.width/1920.0f;
 		AdDevScale = Screen.width/720.0f;
 
-		Langauge = StartScript.Langauge;
+		Language = StartScript.Language;
 
 
 		gs_Dialog_Help.normal.background = myGUI_Dialog_Help;
@@ -123,7 +123,7 @@ public class MenuScript : MonoBehaviour {
 		DialogMenuObjecttitleZh = GameObject.Find ("MenuGroup/title_zh");
 		DialogMenuObjecttitleEn = GameObject.Find ("MenuGroup/title_en");
 
-		if (Langauge == "Chinese") {
+		if (Language == "Chinese") {
 			DialogMenuObjecttitleZh.SetActive (true);
 			DialogMenuObjecttitleEn.SetActive (false);
 		} else {
@@ -379,7 +379,7 @@ public class MenuScript : MonoBehaviour {
 			float temp = myGUI_Dialog_Help.height/rate;
 			float temp2 = temp/2;
 
-			if(Langauge == "Chinese")
+			if(Language == "Chinese")
 			{
 
 				GUI.Button (new Rect (Screen.width * 0.5f - zoomx2, Screen.height * 0.5f - temp2, zoomx, temp), string.Empty, gs_Dialog_HelpZH);
@@ -406,20 +406,20 @@ public class MenuScript : MonoBehaviour {
 		str1="";
 		str1="http://apps.promo.example/apps/games/promotion/pandroid_app30.php?type=mahjongempires";
 
-		string str1b="&height="+Screen.height+"&width="+Screen.width+"&lang="+Langauge+"&seque=2000";
+		string str1b="&height="+Screen.height+"&width="+Screen.width+"&lang="+Language+"&seque=2000";
 
 		WWW wwwData = new WWW(str1 + str1b);
 		
 		yield return wwwData;
 
-		string TuText=wwwData.text;
-		if(wwwData.error!=null || TuText.Length==0)
+		string jsonText=wwwData.text;
+		if(wwwData.error!=null || jsonText.Length==0)
 			yield break;
-		JsonData daaFlag =  JsonMapper.ToObject(TuText);
+		JsonData jsonData =  JsonMapper.ToObject(jsonText);
 		
-		int enable = (int)daaFlag["enable"];
-		string message = (string)daaFlag["picture"];
-		MyAdsUrl=(string)daaFlag["url"];
+		int enable = (int)jsonData["enable"];
+		string message = (string)jsonData["picture"];
+		MyAdsUrl=(string)jsonData["url"];
 
 		if(enable==1)
 		{

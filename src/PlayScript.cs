@@ -144,7 +144,7 @@ public class PlayScript : MonoBehaviour
 	public static bool UnablePairFlag;
 	float RecordLastTime = 0;
 	GUIStyle gsBottomBar = new GUIStyle();
-	string Langauge;
+	string Language;
 
 ///////////////////////////////////
 	void Start()
@@ -158,7 +158,7 @@ public class PlayScript : MonoBehaviour
 		ScaleRateX = (float)Screen.width/1920f;
 		ScaleRateY = (float)Screen.height/1080f;
 		
-		Langauge = StartScript.Langauge;
+		Language = StartScript.Language;
 		
 		//---------------------------------------------------
 		InitFinalDialog();
@@ -674,11 +674,11 @@ public class PlayScript : MonoBehaviour
 					{
 					case 'M':
 					 
-						int codeixd = GetShapeId(str);
+						int shapeId = GetShapeId(str);
 						
 						// In lock mode, a tile from a different shape than the locked one is
 						// refused and the lock message is shown.
-						if(LockStatusFlag==true && MakeCube.TouchLocShape != codeixd) {
+						if(LockStatusFlag==true && MakeCube.TouchLocShape != shapeId) {
 							ShowMessageStart(3,1.0f,5f);
 							return;
 						}
@@ -851,11 +851,11 @@ public class PlayScript : MonoBehaviour
 		switch (idx)
 		{
 		case 1:
-			if(Langauge=="Chinese") str = "此區域無可選擇的牌\n請先選擇其它區域";
+			if(Language=="Chinese") str = "此區域無可選擇的牌\n請先選擇其它區域";
 			else str = "No available now.\nChoose other area.";
 			break;
 		case 3:
-			if(Langauge=="Chinese") str = "己鎖定，如要選其它區請先解鎖";
+			if(Language=="Chinese") str = "己鎖定，如要選其它區請先解鎖";
 			else str = "Locked!!\nUnlock it,\nand then you can choose other area.";
 			break;
 			

@@ -17,7 +17,7 @@ public class StartScript:MonoBehaviour
     public static bool InterstitialReloadFlag;
     public static bool InterstitialLoadedFlag;
 
-    public static string Langauge;
+    public static string Language;
 
     public static int AdsWorkFlag;
 
@@ -42,11 +42,11 @@ public class StartScript:MonoBehaviour
 
 
         DontDestroyOnLoad(this);
-        Langauge=Application.systemLanguage.ToString();
+        Language=Application.systemLanguage.ToString();
         // Both Chinese variants become "Chinese" so that one language value covers them.
-        if(Langauge=="ChineseTraditional" ||  Langauge=="ChineseSimplified")
+        if(Language=="ChineseTraditional" ||  Language=="ChineseSimplified")
         {
-            Langauge="Chinese";
+            Language="Chinese";
         }
         
     }

@@ -26,7 +26,7 @@ public class StartMenuTests : PlayerTest, IDisposable
 	public void StartTakesTheLanguageRequestsAdsAndLoadsTheMenu(string name, string language)
 	{
 		StartIn(name);
-		Assert.Equal(language, StartScript.Langauge);
+		Assert.Equal(language, StartScript.Language);
 		Run("wait 0.4");
 		Assert.Equal("Start", Player.Scene);
 		Assert.Contains("Ads: BannerView requested", Player.Log);
