@@ -403,18 +403,18 @@ public class LevelChallengeScript : MonoBehaviour
 		Object obj;
 		float COL=0.85f;
 
-		qx = CalePosX ((float)rex);
-		qy = CalePosY ((float)rey);
+		qx = CalePosX (rex);
+		qy = CalePosY (rey);
 
 		if (childFrameObj [rex, rey] != null) {
 			Destroy (childFrameObj [rex, rey]);
 		}
 		path = "Level/fr__blue";
-		obj = (Object)Resources.Load (path);
+		obj = Resources.Load (path);
 		position = new Vector3 (qx, qy, -2.9f);
 		childFrameObj [rex, rey] = Instantiate (obj, position, quatAng) as GameObject;
 		newColor =new Vector4 (0, 0, 0, 0);
-		newColor = (Vector4)childFrameObj [rex, rey].GetComponent<Renderer>().material.color;
+		newColor = childFrameObj [rex, rey].GetComponent<Renderer>().material.color;
 		newColor.w = COL;
 		childFrameObj [rex, rey].GetComponent<Renderer>().material.color = newColor;
 		childFrameObj [rex, rey].name="F"+val;
@@ -438,67 +438,67 @@ public class LevelChallengeScript : MonoBehaviour
 		if (wrk < 10) {
 			position = new Vector3 (qx, qy, -2.92f);
 			path = "NumW/num_" + wrk;
-			obj = (Object)Resources.Load (path);
+			obj = Resources.Load (path);
 			childNum0Obj [rex, rey] = Instantiate (obj, position, quatAng) as GameObject;
 			childNum0Obj [rex, rey].transform.localScale = nscale;
 			newColor =new Vector4 (0, 0, 0, 0);
-			newColor = (Vector4)childNum0Obj [rex, rey].GetComponent<Renderer>().material.color;
+			newColor = childNum0Obj [rex, rey].GetComponent<Renderer>().material.color;
 			newColor.w = COL;
 			childNum0Obj [rex, rey].GetComponent<Renderer>().material.color = newColor;
 		} else if (wrk < 100) {
 			position = new Vector3 (qx-0.12f, qy, -2.92f);
-			path = "NumW/num_" + ((int)(wrk / 10));
-			obj = (Object)Resources.Load (path);
+			path = "NumW/num_" + (wrk / 10);
+			obj = Resources.Load (path);
 			childNum0Obj [rex, rey] = Instantiate (obj, position, quatAng) as GameObject;
 			childNum0Obj [rex, rey].transform.localScale = nscale;
 			childNum0Obj [rex, rey].transform.position = position;
 			newColor =new Vector4 (0, 0, 0, 0);
-			newColor = (Vector4)childNum0Obj [rex, rey].GetComponent<Renderer>().material.color;
+			newColor = childNum0Obj [rex, rey].GetComponent<Renderer>().material.color;
 			newColor.w = COL;
 			childNum0Obj [rex, rey].GetComponent<Renderer>().material.color = newColor;
 
 
 			position = new Vector3 (qx +0.12f, qy, -2.92f);
 			path = "NumW/num_" + (wrk % 10);
-			obj = (Object)Resources.Load (path);
+			obj = Resources.Load (path);
 			childNum1Obj [rex, rey] = Instantiate (obj, position, quatAng) as GameObject;
 			childNum1Obj [rex, rey].transform.localScale = nscale;
 			childNum1Obj [rex, rey].transform.position = position;
 			newColor =new Vector4 (0, 0, 0, 0);
-			newColor = (Vector4)childNum1Obj [rex, rey].GetComponent<Renderer>().material.color;
+			newColor = childNum1Obj [rex, rey].GetComponent<Renderer>().material.color;
 			newColor.w = COL;
 			childNum1Obj [rex, rey].GetComponent<Renderer>().material.color = newColor;
 		} else if (wrk < 1000) {
 			position = new Vector3 (qx - 0.22f, qy, -2.92f);
-			path = "NumW/num_" + ((int)(wrk / 100));
-			obj = (Object)Resources.Load (path);
+			path = "NumW/num_" + (wrk / 100);
+			obj = Resources.Load (path);
 			childNum0Obj [rex, rey] = Instantiate (obj, position, quatAng) as GameObject;
 			childNum0Obj [rex, rey].transform.localScale = nscale;
 			childNum0Obj [rex, rey].transform.position = position;
 			newColor =new Vector4 (0, 0, 0, 0);
-			newColor = (Vector4)childNum0Obj [rex, rey].GetComponent<Renderer>().material.color;
+			newColor = childNum0Obj [rex, rey].GetComponent<Renderer>().material.color;
 			newColor.w = COL;
 			childNum0Obj [rex, rey].GetComponent<Renderer>().material.color = newColor;
 
 			position = new Vector3 (qx, qy, -2.92f);
-			path = "NumW/num_" + ((int)(wrk / 10)%10);
-			obj = (Object)Resources.Load (path);
+			path = "NumW/num_" + (wrk / 10 % 10);
+			obj = Resources.Load (path);
 			childNum1Obj [rex, rey] = Instantiate (obj, position, quatAng) as GameObject;
 			childNum1Obj [rex, rey].transform.localScale = nscale;
 			childNum1Obj [rex, rey].transform.position = position;
 			newColor =new Vector4 (0, 0, 0, 0);
-			newColor = (Vector4)childNum1Obj [rex, rey].GetComponent<Renderer>().material.color;
+			newColor = childNum1Obj [rex, rey].GetComponent<Renderer>().material.color;
 			newColor.w = COL;
 			childNum1Obj [rex, rey].GetComponent<Renderer>().material.color = newColor;
 
 			position = new Vector3 (qx +0.22f, qy, -2.92f);
 			path = "NumW/num_" + (wrk % 10);
-			obj = (Object)Resources.Load (path);
+			obj = Resources.Load (path);
 			childNum2Obj [rex, rey] = Instantiate (obj, position, quatAng) as GameObject;
 			childNum2Obj [rex, rey].transform.localScale = nscale;
 			childNum2Obj [rex, rey].transform.position = position;
 			newColor =new Vector4 (0, 0, 0, 0);
-			newColor = (Vector4)childNum2Obj [rex, rey].GetComponent<Renderer>().material.color;
+			newColor = childNum2Obj [rex, rey].GetComponent<Renderer>().material.color;
 			newColor.w = COL;
 			childNum2Obj [rex, rey].GetComponent<Renderer>().material.color = newColor;
 		}
@@ -525,7 +525,7 @@ public class LevelChallengeScript : MonoBehaviour
 		Vector3 position;
 
 		path = "Level/pblv_challenge";
-		Object obj= (Object)Resources.Load (path);
+		Object obj= Resources.Load (path);
 		qx = Screen.width / 2.0f;
 		qy = 4.1f;
 
@@ -542,11 +542,11 @@ public class LevelChallengeScript : MonoBehaviour
 		position = new Vector3 (qx, qy, -2.9f);
 
 			path = "Level/pblv_left";
-			obj = (Object)Resources.Load (path);
+			obj = Resources.Load (path);
 			MenuLeftObj = Instantiate (obj, position, quatAng) as GameObject;
 			MenuLeftObj.name="pblv_left";
 			newColor =new Vector4 (0, 0, 0, 0);
-			newColor = (Vector4)MenuLeftObj.GetComponent<Renderer>().material.color;
+			newColor = MenuLeftObj.GetComponent<Renderer>().material.color;
 			newColor.w = 0.7f;
 			MenuLeftObj.GetComponent<Renderer>().material.color = newColor;
 
@@ -556,11 +556,11 @@ public class LevelChallengeScript : MonoBehaviour
 		position = new Vector3 (qx, qy, -2.9f);
 
 			path = "Level/pblv_right";
-			obj = (Object)Resources.Load (path);
+			obj = Resources.Load (path);
 			MenuRightObj = Instantiate (obj, position, quatAng) as GameObject;
 			MenuRightObj.name="pblv_right";
 			newColor =new Vector4 (0, 0, 0, 0);
-			newColor = (Vector4)MenuRightObj.GetComponent<Renderer>().material.color;
+			newColor = MenuRightObj.GetComponent<Renderer>().material.color;
 			newColor.w = 0.7f;
 			MenuRightObj.GetComponent<Renderer>().material.color = newColor;
 
@@ -570,11 +570,11 @@ public class LevelChallengeScript : MonoBehaviour
 		position = new Vector3 (qx, qy, -2.9f);
 
 		path = "Level/pblv_menu";
-		obj = (Object)Resources.Load (path);
+		obj = Resources.Load (path);
 		MenuHomeObj = Instantiate (obj, position, quatAng) as GameObject;
 		MenuHomeObj.name="pblv_menu";
 		newColor =new Vector4 (0, 0, 0, 0);
-		newColor = (Vector4)MenuHomeObj.GetComponent<Renderer>().material.color;
+		newColor = MenuHomeObj.GetComponent<Renderer>().material.color;
 		newColor.w = 0.7f;
 		MenuHomeObj.GetComponent<Renderer>().material.color = newColor;
 
@@ -584,11 +584,11 @@ public class LevelChallengeScript : MonoBehaviour
 		position = new Vector3 (qx, qy, -2.9f);
 
 		path = "Level/pblv_random";
-		obj = (Object)Resources.Load (path);
+		obj = Resources.Load (path);
 		MenuRandomObj = Instantiate (obj, position, quatAng) as GameObject;
 		MenuRandomObj.name="pblv_random";
 		newColor =new Vector4 (0, 0, 0, 0);
-		newColor = (Vector4)MenuRandomObj.GetComponent<Renderer>().material.color;
+		newColor = MenuRandomObj.GetComponent<Renderer>().material.color;
 		newColor.w = 0.7f;
 		newColor.x -= 0.5f;
 		MenuRandomObj.GetComponent<Renderer>().material.color = newColor;
@@ -601,8 +601,8 @@ public class LevelChallengeScript : MonoBehaviour
 	/// has 8 characters plus the move-count digits, at most 3 after the cap in ReadRecord, so 11.
 	/// </summary>
 	private void ShowAUseTime(int rex,int rey,int rep,int vid,bool flag){
-		float qx = CalePosX((float)rex);
-		float qy = CalePosY((float)rey);
+		float qx = CalePosX(rex);
+		float qy = CalePosY(rey);
 		int usex;
 		string usestr,numpath = string.Empty;
 		Object obj;
@@ -658,11 +658,11 @@ public class LevelChallengeScript : MonoBehaviour
 				numpath = "NumW/nums_" + usex;
 			}
 			position = new Vector3 (qx, qy, -2.92f);
-			obj = (Object)Resources.Load (numpath);
+			obj = Resources.Load (numpath);
 			childTimeObj [i, rex, rey] = Instantiate (obj, position, quatAng) as GameObject;
 			childTimeObj [i, rex, rey].transform.localScale = nscale;
 			newColor =new Vector4 (0, 0, 0, 0);
-			newColor = (Vector4)childTimeObj [i, rex, rey].GetComponent<Renderer>().material.color;
+			newColor = childTimeObj [i, rex, rey].GetComponent<Renderer>().material.color;
 			childTimeObj [i, rex, rey].GetComponent<Renderer>().material.color = newColor;
 
 			// Narrower advance after the minute digits, the colon and before ')' tightens the
@@ -675,8 +675,8 @@ public class LevelChallengeScript : MonoBehaviour
 		}
 	}
 	private void ShowALock(int rex,int rey,bool flag){
-		float qx = CalePosX((float)rex);
-		float qy = CalePosY((float)rey);
+		float qx = CalePosX(rex);
+		float qy = CalePosY(rey);
 		int i;
 		Vector4 newColor = new Vector4 (0, 0, 0, 0);
 		Vector3 position = new Vector3 (qx, qy, -2.91f);
@@ -692,11 +692,11 @@ public class LevelChallengeScript : MonoBehaviour
 			return ;
 		}
 
-		obj = (Object)Resources.Load (numpath);
+		obj = Resources.Load (numpath);
 		childTimeObj [0, rex, rey] = Instantiate (obj, position, quatAng) as GameObject;
 
 		newColor =new Vector4 (0, 0, 0, 0);
-		newColor = (Vector4)childTimeObj [0, rex, rey].GetComponent<Renderer>().material.color;
+		newColor = childTimeObj [0, rex, rey].GetComponent<Renderer>().material.color;
 		newColor.w = 0.45f;
 		childTimeObj [0, rex, rey].GetComponent<Renderer>().material.color = newColor;
 
@@ -712,7 +712,7 @@ public class LevelChallengeScript : MonoBehaviour
 		Vector4 newColor=new Vector4 (0, 0, 0, 0);
 		PressKeyObject = obj;
 		Debug.Log ("SetPressKeyObjectColor "+obj);
-		newColor = (Vector4)obj.GetComponent<Renderer>().material.color;
+		newColor = obj.GetComponent<Renderer>().material.color;
 		PressKeyOrgColor = newColor;
 		newColor.x -= 0.2f;
 		newColor.y -= 0.2f;

@@ -106,7 +106,7 @@ public class LevelSingleScript : MonoBehaviour
 	void Start ()
 	{
 				//取出現在使用手機的螢幕長寬比例
-		RateWH = (float)Screen.width / (float)Screen.height;
+		RateWH = (float)Screen.width / Screen.height;
 				//如果比ipad小的尺寸，要放大UI
 		ScaleRateX = Screen.width / 1920.0f;
 		ScaleRateY = Screen.height / 1080.0f; 

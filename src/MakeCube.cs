@@ -191,7 +191,7 @@ public class MakeCube : MonoBehaviour
 		for (j=0; j < i.Length ; j ++ )
 		{
 			k *= 10;
-			k += (int)(i[j]-'0');
+			k += i[j]-'0';
 		}
 		return k;
 	}
@@ -927,7 +927,7 @@ public class MakeCube : MonoBehaviour
 		
 		if (rev>=0)
 		{
-			tempChar =(char)(((ushort)rev)+48);
+			tempChar =(char)(rev+48);
 			RemarkCubeExistVal[idx]=tempChar;
 		}
 		else

@@ -154,9 +154,9 @@ public class PlayScript : MonoBehaviour
 		
 		// Aspect ratio width/height. Values of 0.65 or more (wider than about 9:14) select the 768
 		// bottom bar; narrower, taller screens get the 1080 bar.
-		RateWH = (float)Screen.width/(float)Screen.height;
-		ScaleRateX = (float)Screen.width/1920f;
-		ScaleRateY = (float)Screen.height/1080f;
+		RateWH = (float)Screen.width/Screen.height;
+		ScaleRateX = Screen.width/1920f;
+		ScaleRateY = Screen.height/1080f;
 		
 		Language = StartScript.Language;
 		

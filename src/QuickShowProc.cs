@@ -75,12 +75,12 @@ public class QuickShowProc : MonoBehaviour
     }   
    void Start()
     {
-        ScaleRateW = (float)Screen.width / (float)1920;
-        ScaleRateH = (float)Screen.height / (float)1080;
+        ScaleRateW = (float)Screen.width / 1920;
+        ScaleRateH = (float)Screen.height / 1080;
 
         smallFont = new GUIStyle();
         smallFont.normal.textColor = new Color(0.5f, 1.0f, 1.0f,0.65f);
-        smallFont.fontSize = (int)((float)62 * ScaleRateW);
+        smallFont.fontSize = (int)(62 * ScaleRateW);
 		Vector3 vpos;
 
         string strs=this.gameObject.name;
