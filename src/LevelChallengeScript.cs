@@ -360,15 +360,13 @@ public class LevelChallengeScript : MonoBehaviour
 	/// </summary>
 	private void InitPutBall(int rep){//*** all balls 
 		int ux,uy,n;
-		int m = rep/2;
-		int RunMaxLevelB = RunMaxLevel;
 		for (ux = 0; ux < DefMaxX; ux++) {
 			for (uy = 0; uy < DefMaxY; uy++) {
 				n = BallID [ux, uy]-1;
 				if (n < 0) {
 					return;
 				}
-				if (n <= RunMaxLevelB) {//*** OK
+				if (n <= RunMaxLevel) {//*** OK
 					PutABall (ux, uy, BallID [ux, uy],true);
 					if (n >= DefMaxLevelB) {
 						ShowAUseTime (ux, uy, rep,BallID [ux, uy],false);
@@ -413,7 +411,6 @@ public class LevelChallengeScript : MonoBehaviour
 		obj = Resources.Load (path);
 		position = new Vector3 (qx, qy, -2.9f);
 		childFrameObj [rex, rey] = Instantiate (obj, position, quatAng) as GameObject;
-		newColor =new Vector4 (0, 0, 0, 0);
 		newColor = childFrameObj [rex, rey].GetComponent<Renderer>().material.color;
 		newColor.w = COL;
 		childFrameObj [rex, rey].GetComponent<Renderer>().material.color = newColor;
@@ -441,7 +438,6 @@ public class LevelChallengeScript : MonoBehaviour
 			obj = Resources.Load (path);
 			childNum0Obj [rex, rey] = Instantiate (obj, position, quatAng) as GameObject;
 			childNum0Obj [rex, rey].transform.localScale = nscale;
-			newColor =new Vector4 (0, 0, 0, 0);
 			newColor = childNum0Obj [rex, rey].GetComponent<Renderer>().material.color;
 			newColor.w = COL;
 			childNum0Obj [rex, rey].GetComponent<Renderer>().material.color = newColor;
@@ -452,7 +448,6 @@ public class LevelChallengeScript : MonoBehaviour
 			childNum0Obj [rex, rey] = Instantiate (obj, position, quatAng) as GameObject;
 			childNum0Obj [rex, rey].transform.localScale = nscale;
 			childNum0Obj [rex, rey].transform.position = position;
-			newColor =new Vector4 (0, 0, 0, 0);
 			newColor = childNum0Obj [rex, rey].GetComponent<Renderer>().material.color;
 			newColor.w = COL;
 			childNum0Obj [rex, rey].GetComponent<Renderer>().material.color = newColor;
@@ -464,7 +459,6 @@ public class LevelChallengeScript : MonoBehaviour
 			childNum1Obj [rex, rey] = Instantiate (obj, position, quatAng) as GameObject;
 			childNum1Obj [rex, rey].transform.localScale = nscale;
 			childNum1Obj [rex, rey].transform.position = position;
-			newColor =new Vector4 (0, 0, 0, 0);
 			newColor = childNum1Obj [rex, rey].GetComponent<Renderer>().material.color;
 			newColor.w = COL;
 			childNum1Obj [rex, rey].GetComponent<Renderer>().material.color = newColor;
@@ -475,7 +469,6 @@ public class LevelChallengeScript : MonoBehaviour
 			childNum0Obj [rex, rey] = Instantiate (obj, position, quatAng) as GameObject;
 			childNum0Obj [rex, rey].transform.localScale = nscale;
 			childNum0Obj [rex, rey].transform.position = position;
-			newColor =new Vector4 (0, 0, 0, 0);
 			newColor = childNum0Obj [rex, rey].GetComponent<Renderer>().material.color;
 			newColor.w = COL;
 			childNum0Obj [rex, rey].GetComponent<Renderer>().material.color = newColor;
@@ -486,7 +479,6 @@ public class LevelChallengeScript : MonoBehaviour
 			childNum1Obj [rex, rey] = Instantiate (obj, position, quatAng) as GameObject;
 			childNum1Obj [rex, rey].transform.localScale = nscale;
 			childNum1Obj [rex, rey].transform.position = position;
-			newColor =new Vector4 (0, 0, 0, 0);
 			newColor = childNum1Obj [rex, rey].GetComponent<Renderer>().material.color;
 			newColor.w = COL;
 			childNum1Obj [rex, rey].GetComponent<Renderer>().material.color = newColor;
@@ -497,7 +489,6 @@ public class LevelChallengeScript : MonoBehaviour
 			childNum2Obj [rex, rey] = Instantiate (obj, position, quatAng) as GameObject;
 			childNum2Obj [rex, rey].transform.localScale = nscale;
 			childNum2Obj [rex, rey].transform.position = position;
-			newColor =new Vector4 (0, 0, 0, 0);
 			newColor = childNum2Obj [rex, rey].GetComponent<Renderer>().material.color;
 			newColor.w = COL;
 			childNum2Obj [rex, rey].GetComponent<Renderer>().material.color = newColor;
@@ -505,9 +496,6 @@ public class LevelChallengeScript : MonoBehaviour
 	}
 
 	private void ShowAllBall(bool flag){
-		int ux,uy;
-		float offset;
-		Vector3 position;
 	}
 
 
@@ -545,7 +533,6 @@ public class LevelChallengeScript : MonoBehaviour
 			obj = Resources.Load (path);
 			MenuLeftObj = Instantiate (obj, position, quatAng) as GameObject;
 			MenuLeftObj.name="pblv_left";
-			newColor =new Vector4 (0, 0, 0, 0);
 			newColor = MenuLeftObj.GetComponent<Renderer>().material.color;
 			newColor.w = 0.7f;
 			MenuLeftObj.GetComponent<Renderer>().material.color = newColor;
@@ -559,7 +546,6 @@ public class LevelChallengeScript : MonoBehaviour
 			obj = Resources.Load (path);
 			MenuRightObj = Instantiate (obj, position, quatAng) as GameObject;
 			MenuRightObj.name="pblv_right";
-			newColor =new Vector4 (0, 0, 0, 0);
 			newColor = MenuRightObj.GetComponent<Renderer>().material.color;
 			newColor.w = 0.7f;
 			MenuRightObj.GetComponent<Renderer>().material.color = newColor;
@@ -573,7 +559,6 @@ public class LevelChallengeScript : MonoBehaviour
 		obj = Resources.Load (path);
 		MenuHomeObj = Instantiate (obj, position, quatAng) as GameObject;
 		MenuHomeObj.name="pblv_menu";
-		newColor =new Vector4 (0, 0, 0, 0);
 		newColor = MenuHomeObj.GetComponent<Renderer>().material.color;
 		newColor.w = 0.7f;
 		MenuHomeObj.GetComponent<Renderer>().material.color = newColor;
@@ -587,7 +572,6 @@ public class LevelChallengeScript : MonoBehaviour
 		obj = Resources.Load (path);
 		MenuRandomObj = Instantiate (obj, position, quatAng) as GameObject;
 		MenuRandomObj.name="pblv_random";
-		newColor =new Vector4 (0, 0, 0, 0);
 		newColor = MenuRandomObj.GetComponent<Renderer>().material.color;
 		newColor.w = 0.7f;
 		newColor.x -= 0.5f;
@@ -661,7 +645,6 @@ public class LevelChallengeScript : MonoBehaviour
 			obj = Resources.Load (numpath);
 			childTimeObj [i, rex, rey] = Instantiate (obj, position, quatAng) as GameObject;
 			childTimeObj [i, rex, rey].transform.localScale = nscale;
-			newColor =new Vector4 (0, 0, 0, 0);
 			newColor = childTimeObj [i, rex, rey].GetComponent<Renderer>().material.color;
 			childTimeObj [i, rex, rey].GetComponent<Renderer>().material.color = newColor;
 
@@ -695,7 +678,6 @@ public class LevelChallengeScript : MonoBehaviour
 		obj = Resources.Load (numpath);
 		childTimeObj [0, rex, rey] = Instantiate (obj, position, quatAng) as GameObject;
 
-		newColor =new Vector4 (0, 0, 0, 0);
 		newColor = childTimeObj [0, rex, rey].GetComponent<Renderer>().material.color;
 		newColor.w = 0.45f;
 		childTimeObj [0, rex, rey].GetComponent<Renderer>().material.color = newColor;

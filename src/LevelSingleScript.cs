@@ -268,14 +268,6 @@ public class LevelSingleScript : MonoBehaviour
 						return;
 		
 		if (Input.GetMouseButtonDown (0)) { 
-			Vector3 mousePosition = Input.mousePosition;
-			// Depth only matters for the world-point conversion; the raycast below uses the raw
-			// mouse position.
-			mousePosition.z = 10.0f; // this is how far "into" the game the touch hit point will be
-			Vector3 clickPosition = Camera.main.ScreenToWorldPoint(mousePosition);
-		
-			Vector2 worldPoint = new Vector2(clickPosition.x, clickPosition.y);
-
 			_ray = _CamObjPlayer.ScreenPointToRay (Input.mousePosition);
 			if (Physics.Raycast (_ray, out _rayhit, _fDistance)) {
 				string cname = _rayhit.collider.gameObject.name;

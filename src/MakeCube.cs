@@ -376,15 +376,10 @@ public class MakeCube : MonoBehaviour
 		tsq=TabSeg.Length;
 		if(tsq<24)
 			return 0;
-		// Segment records start at field 8. The loop just advances jk eight times.
-		int jk=0;
-		for(int j =0;j<8;j++)
-		{
-			jk++;
-		}
+		// Segment records start at field 8.
+		int jk=8;
 		int firstidx=Str2Int(TabSeg[3]);
 		Debug.Log("firstidx "+firstidx);
-		jj=0;
 
 		// Each record is 12 fields. A first char of '9' ends the list and '8' marks a decoration.
 		// Anything else is a tile shape whose field 2 selects the shape buffer.
@@ -435,9 +430,8 @@ public class MakeCube : MonoBehaviour
 		int ka,ksmax;
 		int cpcnt=0,blcnt=0;
 		int s1;
-		int slimx=0,slimz=0;
+		int slimx=0;
 		int xmax=0,zmax=0;
-		int ymax=0;
 		int cpAx,cpAy,cpAz;
 		int ilevel;
 
@@ -472,10 +466,8 @@ public class MakeCube : MonoBehaviour
 		cpAy=0;
 		cpAz=0;
 		slimx=0;
-		slimz=0;
 		zmax=0;
 		xmax=0;
-		ymax=0;
 
 		// First pass: only the row width (the x count before the first '-') is needed, so that '#'
 		// rows can be mirrored in the second pass. Setting ka to 9999 ends the scan on 'z'.
@@ -627,7 +619,6 @@ public class MakeCube : MonoBehaviour
 	{
 		int k;
 		int idxa;
-		bool GetEndFlag=false;
 		for(k=0;k<10;k++)
 		{
 			idxa=childPreRemovedCubeIdx[k];
@@ -646,7 +637,6 @@ public class MakeCube : MonoBehaviour
 				childCubeObjects[idxa].transform.localScale = tempPos;
 				if(childPreRemovedCubeTime[k]<=0)
 				{
-					GetEndFlag=true;
 					Destroy(childCubeObjects[childPreRemovedCubeIdx[k]]);
 					RemarkCubeExist(childPreRemovedCubeIdx[k],-1);
 					childPreRemovedCubeIdx[k]=-1;
@@ -882,7 +872,6 @@ public class MakeCube : MonoBehaviour
 		float locz;
 		Vector3 tempPos;
 
-		int k=0;
 		locx=CaleLocPointX(0,0,0);
 		locy=CaleLocPointY(0);
 		locz=CaleLocPointZ(0);
@@ -1189,7 +1178,7 @@ public class MakeCube : MonoBehaviour
 		}
 
 		i=0;
-		int Hamount,HamountPair,HamountPairB;
+		int HamountPair,HamountPairB;
 		// Up to 60 tiles use distinct types, each twice. For example, 40 gives 20 types x 2.
 		if(amount<=60)
 		{
@@ -1277,7 +1266,6 @@ public class MakeCube : MonoBehaviour
 
 	private void CreateViewObject(int idx,int flag)
 	{
-		string Cname=null;
 	}
 
 	/// <summary>
@@ -1432,7 +1420,6 @@ public class MakeCube : MonoBehaviour
 	int CheckAllEnPair()
 	{
 		int k,j;
-		int cidc;
 		enPairHitX1=-1;
 		enPairHitY1=-1;
 		enPairHitZ1=-1;
@@ -1461,7 +1448,6 @@ public class MakeCube : MonoBehaviour
 			locox=UsedingchildCubeLocX[k];
 			locoy=UsedingchildCubeLocY[k];
 			locoz=UsedingchildCubeLocZ[k];
-			cidc=UsedingOBjCanbeSelectIdx[k];
 			if(childCubeObjIdx[locox,locoy,locoz] <0)
 				continue;
 			if(tempshapecanremove==0)
@@ -1525,7 +1511,6 @@ public class MakeCube : MonoBehaviour
 			locox=UsedingchildCubeLocX[k];
 			locoy=UsedingchildCubeLocY[k];
 			locoz=UsedingchildCubeLocZ[k];
-			cidc=UsedingOBjCanbeSelectIdx[k];
 
 			if(childCubeObjIdx[locox,locoy,locoz] <0)
 				continue;

@@ -403,7 +403,6 @@ public class MenuScript : MonoBehaviour {
 	{
 		string str1;
 
-		str1="";
 		str1="http://apps.promo.example/apps/games/promotion/pandroid_app30.php?type=mahjongempires";
 
 		string str1b="&height="+Screen.height+"&width="+Screen.width+"&lang="+Language+"&seque=2000";

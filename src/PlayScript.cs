@@ -186,8 +186,7 @@ public class PlayScript : MonoBehaviour
 
 		SelThemes0 = MenuScript.SelThemes;
 		SelThemes1 = MenuScript.SelThemes +1;
-		int SelLevelB = MenuScript.SelLevelB;
-		SelLevel0 = SelLevelB;
+		SelLevel0 = MenuScript.SelLevelB;
 		SelLevel1 = SelLevel0 +1;
 
 		Debug.Log("Play  Start "+SelLevel0);
@@ -366,7 +365,6 @@ public class PlayScript : MonoBehaviour
 			
 			ShowUI_OneTime();
 			
-			bool NewGameFlag = false;
 			bool RandomFlag = true;
 			if(MenuScript.SelContinue == false)
 			{
@@ -445,7 +443,6 @@ public class PlayScript : MonoBehaviour
 			
 			if(StepCount>0f) break;
 			
-			Vector3 c = new Vector3(0f, 45f, 0);
 			FreeLookCam.RotXVal = 0;
 			
 			StepCount = 0.3f;
@@ -494,7 +491,6 @@ public class PlayScript : MonoBehaviour
 //=======================================================
 	void CheckTouch()
 	{
-		string str = string.Empty;
 		// Touch is ignored until CheckTouchTime1 has run out.
 		if(CheckTouchTime>=0.0) CheckTouchTime -= Time.deltaTime;
 		
@@ -742,42 +738,29 @@ public class PlayScript : MonoBehaviour
  
 	void InitGuiPanel()
 	{
-		GameObject obj1 = GameObject.Find("Canvas/UiPanel/TextMessage").gameObject;
-		UnityEngine.UI.Text text1 = obj1.GetComponent<UnityEngine.UI.Text>();
-		ObjTextMessage = text1;
+		ObjTextMessage = GameObject.Find("Canvas/UiPanel/TextMessage").GetComponent<UnityEngine.UI.Text>();
 	
 		 
-		ObjButtonLock0 = GameObject.Find("ButtonLock0").gameObject;
-		ObjButtonLock1 = GameObject.Find("ButtonLock1").gameObject;
+		ObjButtonLock0 = GameObject.Find("ButtonLock0");
+		ObjButtonLock1 = GameObject.Find("ButtonLock1");
 		SetButtonLockStatus(false);
 		
-		ObjButtonHint1[0] = GameObject.Find("ButtonHint1").gameObject;
-		ObjButtonHint1[1] = GameObject.Find("ButtonHint2").gameObject;
-		ObjButtonHint1[2] = GameObject.Find("ButtonHint3").gameObject;
-		ObjButtonHint1[3] = GameObject.Find("ButtonHint4").gameObject;
-		ObjButtonHint1[4] = GameObject.Find("ButtonHint5").gameObject;
+		ObjButtonHint1[0] = GameObject.Find("ButtonHint1");
+		ObjButtonHint1[1] = GameObject.Find("ButtonHint2");
+		ObjButtonHint1[2] = GameObject.Find("ButtonHint3");
+		ObjButtonHint1[3] = GameObject.Find("ButtonHint4");
+		ObjButtonHint1[4] = GameObject.Find("ButtonHint5");
  
-		ObjButtonReshuffle1[0] = GameObject.Find("ButtonReshuffle1").gameObject;
-		ObjButtonReshuffle1[1] = GameObject.Find("ButtonReshuffle2").gameObject;
-		ObjButtonReshuffle1[2] = GameObject.Find("ButtonReshuffle3").gameObject;
+		ObjButtonReshuffle1[0] = GameObject.Find("ButtonReshuffle1");
+		ObjButtonReshuffle1[1] = GameObject.Find("ButtonReshuffle2");
+		ObjButtonReshuffle1[2] = GameObject.Find("ButtonReshuffle3");
  
 		 
  
-		GameObject obj2 = GameObject.Find("TextLevel").gameObject;
-		UnityEngine.UI.Text text2 = obj2.GetComponent<UnityEngine.UI.Text>();
-		ObjTextLevel = text2;
-
-		GameObject obj3 = GameObject.Find("TextTiles").gameObject;
-		UnityEngine.UI.Text text3 = obj3.GetComponent<UnityEngine.UI.Text>();
-		ObjTextTiles = text3;
-		
-		GameObject obj4 = GameObject.Find("TextTime").gameObject;
-		UnityEngine.UI.Text text4 = obj4.GetComponent<UnityEngine.UI.Text>();
-		ObjTextTime = text4;
-
-		GameObject obj5 = GameObject.Find("TextBest").gameObject;
-		UnityEngine.UI.Text text5 = obj5.GetComponent<UnityEngine.UI.Text>();
-		ObjTextBest = text5;
+		ObjTextLevel = GameObject.Find("TextLevel").GetComponent<UnityEngine.UI.Text>();
+		ObjTextTiles = GameObject.Find("TextTiles").GetComponent<UnityEngine.UI.Text>();
+		ObjTextTime = GameObject.Find("TextTime").GetComponent<UnityEngine.UI.Text>();
+		ObjTextBest = GameObject.Find("TextBest").GetComponent<UnityEngine.UI.Text>();
 		
 		// A very high default makes every click count as below the panel unless PanelLimit gives a
 		// position.
@@ -1021,10 +1004,8 @@ public class PlayScript : MonoBehaviour
 //=======================================================
 	void InitFinalDialog()
 	{
-		FinalDialogObject = GameObject.Find("FinalPanal").gameObject; 
-		GameObject obj1 = GameObject.Find("FinalPanal/TextFinal").gameObject;
-		UnityEngine.UI.Text text1 = obj1.GetComponent<UnityEngine.UI.Text>();
-		ObjTextFinal = text1;
+		FinalDialogObject = GameObject.Find("FinalPanal"); 
+		ObjTextFinal = GameObject.Find("FinalPanal/TextFinal").GetComponent<UnityEngine.UI.Text>();
 		
 		ObjTextFinal.text = string.Empty;
 		FinalDialogObject.SetActive(false);
@@ -1147,11 +1128,7 @@ public class PlayScript : MonoBehaviour
 
 	void ClearProgress()
 	{
-		int i;
-	 
-		
 		string recordid;
-		string modestr = string.Empty;
 		
 		//-----------------------------
 		recordid = "RecordLastCheck";

@@ -138,16 +138,10 @@ public class QuickShowProc : MonoBehaviour
 	/// </summary>
 	void CopyLevelBuffer0(int ret,int rel)
 	{
-		int ux1,uy1,uz1;
-		int ux2;
         int ux,uy,uz;
-		int iv1;
 		int uv1;
 
 		int m_Y;
-		int m_Z;
-		int diff_Y;
-		int diff_Z;
 
 		int m_MaxX;
 		int m_MaxY;
@@ -431,16 +425,8 @@ public class QuickShowProc : MonoBehaviour
     /// </summary>
     void RemoveCube(int val)
     {
-		int	ux,uy,uz;
-		float xp,yp,zp;
-		Vector3 vec;
-		UnityEngine.Object prefab = null;
-
-		int ux1=0;
-
 		int uv1;
 		
-		ux1=0;
 		for(uv1=0;uv1<CardDefAmount;uv1++)
 		{
 			if(childCubeObj[uv1]!=null)
