@@ -89,7 +89,7 @@ public class MakeCube : MonoBehaviour
 	private GameObject CubeManager;
 
 	public Camera _camPlayer;
-	private int enPairAmounmt;
+	private int enPairAmount;
 	private int enPairSel1;
 	private int enPairSel2;
 	private int enPairHitX1=-1;
@@ -1891,7 +1891,7 @@ public class MakeCube : MonoBehaviour
 				if(CardAmount==0)
 				{
 					PlayScript.EnPairCount=0;
-					enPairAmounmt=0;
+					enPairAmount=0;
 					HideMaskCube0(0);
 					HideMaskCube1(0);
 					SeledCount=0;

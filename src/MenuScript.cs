@@ -208,7 +208,7 @@ public class MenuScript : MonoBehaviour {
 		{	SelPbTime-=Time.deltaTime ;
 			if(SelPbTime <= 0.0f)
 			{
-				BottonShowRestoreAll () ;
+				ButtonShowRestoreAll () ;
 			}
 		}
 
@@ -273,7 +273,7 @@ public class MenuScript : MonoBehaviour {
 		
 	}
 
-	void BottonShowDown(int idx)
+	void ButtonShowDown(int idx)
 	{	switch(idx)
 		{	case 1:		DialogMenuObjectEasy.SetActive(false);
 						break;
@@ -288,7 +288,7 @@ public class MenuScript : MonoBehaviour {
 		}
 	}
 
-	void BottonShowRestoreAll()
+	void ButtonShowRestoreAll()
 	{	DialogMenuObjectEasy.SetActive(true);
 
 		if(RecordLastCheck == 99)DialogMenuObjectContinue.SetActive(true);
@@ -319,27 +319,27 @@ public class MenuScript : MonoBehaviour {
 							switch(objname)
 							{	case "pb_easy":		SelPbIdx = 1 ;
 													SelPbTime = 0.1f;
-													BottonShowDown(SelPbIdx);
+													ButtonShowDown(SelPbIdx);
 													RunFunWaitTime = 0.2f;
 													break;
 								case "pb_medium":	SelPbIdx = 2 ;
 													SelPbTime = 0.1f;
-													BottonShowDown(SelPbIdx);
+													ButtonShowDown(SelPbIdx);
 													RunFunWaitTime = 0.2f;
 													break;
 								case "pb_hard":		SelPbIdx = 3 ;
 													SelPbTime = 0.1f;
-													BottonShowDown(SelPbIdx);
+													ButtonShowDown(SelPbIdx);
 													RunFunWaitTime = 0.2f;
 													break;
 								case "pb_continue":	SelPbIdx = 8 ;
 													SelPbTime = 0.1f;
-													BottonShowDown(SelPbIdx);
+													ButtonShowDown(SelPbIdx);
 													RunFunWaitTime = 0.2f;
 													break;
 								case "pb_help":		SelPbIdx = 9 ;
 													SelPbTime = 0.1f;
-													BottonShowDown(SelPbIdx);
+													ButtonShowDown(SelPbIdx);
 													RunFunWaitTime = 0.2f;
 													break;
 							}

@@ -168,14 +168,6 @@ namespace UnityEngine
 			Rect p = pixelRect;
 			return new Vector3(p.x + (l.x / (h * aspect) + 1) / 2 * p.width, p.y + (l.y / h + 1) / 2 * p.height, l.z);
 		}
-
-		public Vector3 ScreenToWorldPoint(Vector3 pos)
-		{
-			Rect p = pixelRect;
-			float h = halfHeight(pos.z);
-			float nx = (pos.x - p.x) / p.width * 2 - 1, ny = (pos.y - p.y) / p.height * 2 - 1;
-			return transform.position + transform.rotation * new Vector3(nx * h * aspect, ny * h, pos.z);
-		}
 	}
 
 	public static class GeometryUtility
