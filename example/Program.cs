@@ -148,8 +148,7 @@ public static class Host
 	public static void Tap(string name)
 	{
 		GameObject go = GameObject.Find(name);
-		Camera c;
-		Vector3? p = go == null ? null : ScreenPoint(go, out c);
+		Vector3? p = go == null ? null : ScreenPoint(go, out _);
 		if (p == null) { Console.WriteLine("tap: " + name + " is not in view"); return; }
 		Click(p.Value.x, p.Value.y);
 	}
@@ -170,10 +169,9 @@ public static class Host
 		lines.AddRange(Player.Drawn);
 		foreach (GameObject go in Objects())
 		{
-			Camera c;
 			Renderer r = go.GetComponent<Renderer>();
 			bool picture = r != null && go.GetComponent<Collider>() == null && go.GetComponent<UnityEngine.UI.Text>() == null && go.GetComponent<TextMesh>() == null;
-			Vector3? p = go.GetComponent<BoxCollider>() == null && !picture ? null : ScreenPoint(go, out c);
+			Vector3? p = go.GetComponent<BoxCollider>() == null && !picture ? null : ScreenPoint(go, out _);
 			if (p == null) continue;
 			string at = go.name + " at (" + (int)p.Value.x + ", " + (int)p.Value.y + ")";
 			// A tile's face is its first material; the default one names nothing.
