@@ -8,7 +8,7 @@ using UnityEngine;
 using UnityStandardAssets.Cameras;
 using Xunit;
 
-// The play screen (issue 5): PlayScript on "Canvas" and MakeCube on "Scripts", driven through typed input.
+// The play screen: PlayScript on "Canvas" and MakeCube on "Scripts", driven through typed input.
 public class PlayTests : PlayerTest
 {
 	static void Play(int level) { MenuScript.SelLevelB = level; Run("wait 1", "load MainGame", "wait 3"); }
