@@ -186,12 +186,12 @@ public class CameraProc : MonoBehaviour
 		{
 			// Spins at val × 10 degrees per second for 0.15 s around the world up axis through the
 			// target. For example, val 1 turns about 1.5 degrees.
-			TargetXSpeed = val/1f*10; ;
+			TargetXSpeed = val * 10;
 			CamRotXTime = 0.15f;
 		}
 		else
 		{
-			TargetXSpeed = val / 1f * 10; ;
+			TargetXSpeed = val * 10;
 			CamRotXTime = 0.15f;
 		}
 	}
@@ -205,12 +205,12 @@ public class CameraProc : MonoBehaviour
 
 		if (val > 0)
 		{
-			TargetYSpeed =  val / 1f * 10; ;
+			TargetYSpeed = val * 10;
 			CamRotYTime = 0.15f;
 		}
 		else
 		{
-			TargetYSpeed =  val / 1f * 10; ;
+			TargetYSpeed = val * 10;
 			CamRotYTime = 0.15f;
 		}
 	}
