@@ -510,7 +510,6 @@ public class MakeCube : MonoBehaviour
 			case '-':
 				cpAy++;
 				cpAx=0;
-				cpAx=0;
 				break;
 			case '/':
 				cpAy++;
@@ -518,7 +517,6 @@ public class MakeCube : MonoBehaviour
 				if(xmax<cpAy)
 					xmax=cpAy;
 
-				cpAx=0;
 				cpAx=0;
 				cpAy=0;
 				break;

@@ -170,7 +170,6 @@ public class PlayScript : MonoBehaviour
 		}
 		else {
 			 gsBottomBar.normal.background = myGUI_BottomBar1080;
-			 gsBottomBar.normal.background = myGUI_BottomBar1080;
 		}
 	
 		//---------------------------------------------------
